@@ -490,7 +490,7 @@ public class UserInput : MonoBehaviour, IPointerEnterHandler, IPointerClickHandl
             // These right-click checks run after the hit handling, whatever the hit result was.
             if (eventData.button == PointerEventData.InputButton.Right && ManagerClass.Instance.UIC.placementCam.activeSelf)
             {
-                ManagerClass.Instance.UIC.SwitchPlacementMode();
+                ManagerClass.Instance.UIC.SwitchPlacementMode(null);
             }
 
             if (eventData.button == PointerEventData.InputButton.Right && ManagerClass.selectedItem != null)

@@ -744,7 +744,7 @@ namespace Persistence
             }
         }
 
-        private void AddBoxobjectToWall(GameObject currGameobj, Wall newWall, Wall oldWall)
+        public void AddBoxobjectToWall(GameObject currGameobj, Wall newWall, Wall oldWall)
         {
             BoxObject currObj = currGameobj.GetComponent<BoxObject>();
             currObj.ParentWall = oldWall.transform;
@@ -780,7 +780,7 @@ namespace Persistence
         /// Subtracts the object from its parent wall with CSG and puts the resulting mesh in place
         /// of the old wall in the wall list. Returns null when no wall is found or the cut fails.
         /// </summary>
-        private GameObject CutOutWall(BoxObject currBoxObj)
+        public GameObject CutOutWall(BoxObject currBoxObj)
         {
             GameObject wall = null;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Box;
-using Misc;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
@@ -96,7 +95,7 @@ namespace UI
         {
             // Only a cleared build type resets the dropdowns; other type changes leave the
             // selections alone.
-            if (ManagerClass.Instance.UIC.GetCurrBuildType() == BuildTypes.NONE)
+            if (ManagerClass.Instance.UIC.GetCurrBuildType() == OBJTYPE.NONE)
             {
                 SetDDtoDefault();
             }   

@@ -1,0 +1,8 @@
+namespace Infrastructure.LoginAuthentication.Licensing
+{
+    public enum LicenseType
+    {
+        Demo,
+        Full
+    }
+}

@@ -1,0 +1,125 @@
+// Stand-in for Unity's engine (no drawing): Time, Screen, Application, Debug, Animator, Canvas/RenderMode and
+// the script attributes (SerializeField, RequireComponent, DisallowMultipleComponent, Header, ...).
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; } = 1f / 60f;
+        public static float time { get; internal set; }
+        public static int frameCount { get; internal set; }
+    }
+
+    public static class Screen
+    {
+        public static int width => 1920;
+        public static int height => 1080;
+    }
+
+    public static class Application
+    {
+        static string s_PersistentDataPath;
+        // Stand-in only: the start sets the version; persistentDataPath defaults to $XDG_DATA_HOME (or
+        // ~/.local/share) + "/Box" and is created on first use, like Unity's.
+        public static string version { get; set; } = "0.1";
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (s_PersistentDataPath == null)
+                {
+                    var xdg = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+                    if (string.IsNullOrEmpty(xdg))
+                        xdg = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share");
+                    s_PersistentDataPath = Path.Combine(xdg, "Box");
+                    try { Directory.CreateDirectory(s_PersistentDataPath); } catch (Exception) { }
+                }
+                return s_PersistentDataPath;
+            }
+            set => s_PersistentDataPath = value;
+        }
+        public static bool isPlaying => true;
+        public static void Quit() => EngineLoop.QuitRequested = true;
+    }
+
+    // Every line goes to Console.Out and to EngineLoop.Log.
+    public static class Debug
+    {
+        static void Write(string line)
+        {
+            EngineLoop.Log.Add(line);
+            Console.Out.WriteLine(line);
+        }
+        static string Text(object message) => message?.ToString() ?? "Null";
+        public static void Log(object message) => Write(Text(message));
+        public static void Log(object message, Object context) => Write(Text(message));
+        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args));
+        public static void LogWarning(object message) => Write("Warning: " + Text(message));
+        public static void LogWarning(object message, Object context) => Write("Warning: " + Text(message));
+        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: " + string.Format(format, args));
+        public static void LogError(object message) => Write("Error: " + Text(message));
+        public static void LogError(object message, Object context) => Write("Error: " + Text(message));
+        public static void LogErrorFormat(string format, params object[] args) => Write("Error: " + string.Format(format, args));
+        public static void LogException(Exception exception) => Write("Exception: " + exception);
+        public static void LogException(Exception exception, Object context) => Write("Exception: " + exception);
+        public static void Assert(bool condition) { if (!condition) Write("Error: Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) Write("Error: Assertion failed: " + Text(message)); }
+    }
+
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        public void SetBool(string name, bool value) => bools[name] = value;
+        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+
+    public sealed class Canvas : Behaviour
+    {
+        [SerializeField] RenderMode m_RenderMode;
+        [SerializeField] Camera m_Camera;
+        public RenderMode renderMode { get => m_RenderMode; set => m_RenderMode = value; }
+        public Camera worldCamera { get => m_Camera; set => m_Camera = value; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class HideInInspector : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        internal readonly Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class DisallowMultipleComponent : Attribute { }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class RangeAttribute : Attribute
+    {
+        public readonly float min, max;
+        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+    }
+
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
+}
