@@ -210,8 +210,11 @@ public static class Program
         text.Append(field != null ? " text '" + field.text + "'" : "");
         Text label = t.GetComponent<Text>();
         text.Append(label != null ? " '" + label.text + "'" : "");
+        Camera cam = t.GetComponent<Camera>();
+        text.Append(cam != null ? " camera " + t.tag + (cam.orthographic ? " orthographic size " + cam.orthographicSize : " perspective") : "");
         Item item = t.GetComponent<Item>();
         text.Append(item != null ? " id " + item.ItemID + " " + item.GetType().Name : "");
+        text.Append(ManagerClass.selectedItem == t.gameObject ? " [selected]" : "");
         text.AppendLine();
         Renderer rend = t.GetComponent<Renderer>();
         if (rend != null)
@@ -226,6 +229,7 @@ public static class Program
             {
                 Material m = materials[i];
                 text.AppendLine(indent + "  material " + i + " " + m.name + " color " + HexColorConverter.ColorToHex(m.color) + " queue " + m.renderQueue
+                                + (m.GetFloat("_OutlineWidth") > 0 ? " outline " + HexColorConverter.ColorToHex(m.GetColor("_OutlineColor")) : "")
                                 + (m.mainTexture != null ? " texture " + m.mainTexture.name + " " + m.mainTexture.width + "x" + m.mainTexture.height
                                    + " " + m.mainTexture.wrapMode + " scale " + m.mainTextureScale + " offset " + m.mainTextureOffset + " rotation " + m.GetFloat("_Rotation") : ""));
             }
