@@ -283,6 +283,7 @@ namespace Box
             if (isCeiling)
             {
                 shape.GetComponent<Floor>().IsCeiling = true;
+                shape.GetComponent<Floor>().Col = defaultMat.color;
                 shape.GetComponent<Renderer>().material = defaultMat;
                 shape.GetComponent<Floor>().UpdateMaterialProperties();
                 // 0.01 above the typed height, as the loader places ceilings
@@ -1132,12 +1133,19 @@ namespace Box
             }
             boxObject.InitObject();
             boxObject.ParentWall = wall.transform;
-            obj.transform.parent = wall.transform;
             ClearBuildDummy();
             BuildModeActive(false);
 
             Mesh meshBefore = wall.GetComponent<MeshFilter>().sharedMesh;
-            GameObject finalWall = boxObject.SubType == SUBTYPE.DECO ? wall.gameObject : CutIntoWall(boxObject);
+            GameObject finalWall = wall.gameObject;
+            if (boxObject.SubType == SUBTYPE.DECO)
+            {
+                obj.transform.parent = wall.transform;
+            }
+            else
+            {
+                finalWall = CutIntoWall(boxObject);
+            }
 
             // the side view shows the object in its wall with the distances to the wall's edges
             UIC.SwitchPlacementMode(finalWall.transform);
@@ -1159,6 +1167,7 @@ namespace Box
             GameObject cutWall = exporter.CutOutWall(boxObject);
             if (cutWall == null)
             {
+                boxObject.transform.parent = oldWall.transform;
                 return oldWall.gameObject;
             }
             cutWall.GetComponent<Collider>().enabled = true;

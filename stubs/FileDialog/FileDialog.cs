@@ -1,5 +1,6 @@
 // Stand-in for the native file dialog (open/save panels) that FileBrowserSystem opens: it prints the
-// dialog on the console and takes the chosen path from the host's typed input; an empty line cancels.
+// dialog on the console and takes the chosen path from the host's typed input (a folder keeps the proposed
+// name when saving); an empty line cancels.
 using System;
 
 namespace FileDialogs
@@ -18,7 +19,9 @@ namespace FileDialogs
         public static string Save(string title, string folder, string defaultName, string filterName, string[] extensions)
         {
             Console.Out.WriteLine("[Save file] " + title + " | folder: " + folder + " | name: " + defaultName + " | filter: " + Filter(filterName, extensions));
-            return Answer();
+            string path = Answer();
+            // A folder as the answer keeps the proposed name, as the dialog's name field would.
+            return path != null && System.IO.Directory.Exists(path) ? System.IO.Path.Combine(path, defaultName) : path;
         }
 
         private static string Filter(string name, string[] extensions)

@@ -757,16 +757,12 @@ namespace Persistence
                 }
 
 
-                // When the cut returned the same wall, only the object is reparented; otherwise
-                // the superseded wall is destroyed.
+                // The object goes into the new wall; a superseded wall is destroyed.
                 if (oldWall != newWall)
                 {
-                    UnityEngine.Object.Destroy(currObj.ParentWall.gameObject);
+                    UnityEngine.Object.Destroy(oldWall.gameObject);
                 }
-                else
-                {
-                    currGameobj.transform.parent = oldWall.transform;
-                }
+                currGameobj.transform.parent = newWall.transform;
 
                 currObj.ParentWall = newWall.transform;
             }

@@ -1,0 +1,93 @@
+using System;
+using Box;
+using Plugins.GalreVik.Util.CodeContracts;
+using Plugins.GalreVik.Util.FileBrowserSystem;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class StartTests : StartFixture
+{
+    [Fact]
+    public void StartsAsDemoBehindTheLicenceCheck()
+    {
+        Assert.False(Find("ImportRoomButton").GetComponent<Button>().interactable);
+        Assert.True(Find("DemoStuff").activeSelf);
+        Assert.Contains(EngineLoop.Log, line => line.Contains("Licence not activated"));
+        AssertNoExceptions();
+    }
+
+    [Fact]
+    public void TabsIsoViewZoomAndQuitDialog()
+    {
+        Press("ObjectsTab");
+        Assert.Equal(MODE.OBJECTS, ManagerClass.state);
+        Assert.True(Find("ObjectsPanel").activeSelf);
+        Press("FreeformTab");
+        Assert.Equal(MODE.FREEFORM, ManagerClass.state);
+        Assert.False(Find("ObjectsPanel").activeSelf);
+
+        Press("ViewChange3DButton");
+        Assert.Same(Find("IsoCamera").GetComponent<Camera>(), Camera.main);
+        Press("ViewChange3DButton");
+        Assert.Same(Manager.mainCam, Camera.main);
+
+        Press("ZoomOutButton");
+        Assert.Equal(11, Manager.mainCam.orthographicSize);
+
+        Press("QuitButton");
+        Press("NoButton");
+        Assert.False(EngineLoop.QuitRequested);
+        Press("QuitButton");
+        Press("YesButton");
+        Assert.True(EngineLoop.QuitRequested);
+    }
+
+    [Fact]
+    public void RegionDropdownGivesCodesAndALoadedCodeSelectsItsRegion()
+    {
+        Press("RoomDetailInfoButton");
+        TMP_Dropdown regions = Find("RegionDropdown").GetComponent<TMP_Dropdown>();
+        regions.value = regions.options.FindIndex(o => o.text == "DE / BAYERN");
+        Assert.Equal("DE/BA", Manager.RoomRegion.Value);
+
+        Manager.RoomRegion.SetValueAndForceNotify("DE/MV");
+        Assert.Equal("DE / MECKLENBURG-VORPOMMERN", regions.options[regions.value].text);
+        Assert.Equal("DE/MV", Manager.RoomRegion.Value);
+    }
+
+    [Fact]
+    public void ContractFailuresCarryTheRequestedException()
+    {
+        var requires = Assert.Throws<Contract.ContractViolatedException>(() => Contract.Requires.Always.NotNull((object)null));
+        Assert.IsType<ArgumentNullException>(requires.InnerException);
+        var ensures = Assert.Throws<Contract.ContractViolatedException>(() => Contract.Ensures.Always.True(false));
+        Assert.IsType<InvalidOperationException>(ensures.InnerException);
+        Contract.Requires.Always.NotNull(new object());
+    }
+
+    [Fact]
+    public void HexColoursRoundTrip()
+    {
+        Color color = new Color(0.2f, 0.4f, 0.6f, 0.5f);
+        Assert.Equal("336699", HexColorConverter.ColorToHex(color).Substring(0, 6));
+        Assert.Equal("33669980", HexColorConverter.ColorToHex(HexColorConverter.HexToColor("33669980")));
+        Assert.Equal(1, HexColorConverter.HexToColor("E600FF").a);
+    }
+
+    [Fact]
+    public void SaveDialogAddsTheExtensionAndCancelGivesNoCallback()
+    {
+        var browser = new FileBrowserSystem();
+        var filter = new ExtensionFilter("Box", new[] { "json" });
+        string chosen = null;
+        DialogAnswers.Enqueue("/tmp/room");
+        browser.SaveFile("t", "/tmp", "room", filter, path => chosen = path);
+        Assert.Equal("/tmp/room.json", chosen);
+        chosen = null;
+        DialogAnswers.Enqueue("");
+        browser.OpenFile("t", "/tmp", filter, path => chosen = path);
+        Assert.Null(chosen);
+    }
+}
