@@ -126,6 +126,9 @@ namespace Box
                 }
                 else if (UserInput.UserClickedLeft() && !UIC.IsUserInteractingWithUI())
                 {
+                    // the dummy sits where the click hit the wall, whether or not the hover got there first
+                    AdjustObjHeightAndTarget(hit);
+                    AdjustDummyRot(hit, currBuildDummy);
                     PlaceBuildDummy(hit.GetComponent<Wall>());
                 }
             }
