@@ -3,7 +3,6 @@
 // and Pick(colour) for the host, which acts like a user's pick with the picker.
 using System;
 using UniRx;
-using UnityEngine;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI.Extensions.ColorPicker
@@ -19,17 +18,6 @@ namespace UnityEngine.UI.Extensions.ColorPicker
 
         // true while the user works the picker, false when done
         public IObservable<bool> OnInteractionChange { get { return interactionChange; } }
-
-        public Color CurrentColor
-        {
-            get { return currentColor; }
-            set
-            {
-                if (currentColor == value) return;
-                currentColor = value;
-                onValueChanged.Invoke(currentColor);
-            }
-        }
 
         // Stand-in only: a pick by the user (interaction on, the colour, interaction off).
         public void Pick(Color c)

@@ -59,8 +59,6 @@ namespace UniRx
 
     public interface IReadOnlyReactiveProperty<T> : IObservable<T>
     {
-        T Value { get; }
-        bool HasValue { get; }
     }
 
     // A new subscriber gets the current value at once (when there is one); setting Value notifies only on change.

@@ -17,8 +17,6 @@ namespace UnityEngine.Events
         private protected void Add(Delegate call) { if (call != null) (calls ??= new List<Delegate>()).Add(call); }
         private protected void Remove(Delegate call) { calls?.RemoveAll(c => c.Equals(call)); }
         private protected Delegate[] Calls() { return calls == null ? Array.Empty<Delegate>() : calls.ToArray(); }
-
-        public void RemoveAllListeners() { calls?.Clear(); }
     }
 
     [Serializable]

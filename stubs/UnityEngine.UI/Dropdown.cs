@@ -30,8 +30,6 @@ namespace UnityEngine.UI
 
         public int value { get { return m_Value; } set { Set(value, true); } }
 
-        public void SetValueWithoutNotify(int input) { Set(input, false); }
-
         private void Set(int input, bool sendCallback)
         {
             if (m_Options.Count == 0) return;
@@ -50,12 +48,6 @@ namespace UnityEngine.UI
         }
 
         public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string s in options) m_Options.Add(new OptionData(s));
-            RefreshShownValue();
-        }
 
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
 

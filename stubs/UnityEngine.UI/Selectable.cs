@@ -12,10 +12,7 @@ namespace UnityEngine.UI
         [SerializeField] private Color m_NormalColor, m_HighlightedColor, m_PressedColor, m_SelectedColor, m_DisabledColor;
 
         public Color normalColor { get { return m_NormalColor; } set { m_NormalColor = value; } }
-        public Color highlightedColor { get { return m_HighlightedColor; } set { m_HighlightedColor = value; } }
-        public Color pressedColor { get { return m_PressedColor; } set { m_PressedColor = value; } }
         public Color selectedColor { get { return m_SelectedColor; } set { m_SelectedColor = value; } }
-        public Color disabledColor { get { return m_DisabledColor; } set { m_DisabledColor = value; } }
 
         public static ColorBlock defaultColorBlock
         {

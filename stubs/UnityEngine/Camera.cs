@@ -9,7 +9,7 @@ namespace UnityEngine
     public sealed class Camera : Behaviour
     {
         [SerializeField] bool m_Orthographic;
-        [SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f, m_NearClipPlane = 0.3f, m_FarClipPlane = 1000f;
+        [SerializeField] float m_OrthographicSize = 5f, m_FieldOfView = 60f, m_NearClipPlane = 0.3f;
 
         public static Camera main =>
             EngineLoop.Objects.Where(o => o.CompareTag("MainCamera") && o.activeInHierarchy)
@@ -18,11 +18,7 @@ namespace UnityEngine
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }   // half the view height
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }                  // vertical, degrees
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public float farClipPlane { get => m_FarClipPlane; set => m_FarClipPlane = value; }
         public float aspect => (float)Screen.width / Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // Camera space: x right, y up, z forward (distance from the camera).
         Vector3 ScreenToCamera(Vector3 p)

@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
+    public enum PrimitiveType { Sphere = 0, Cylinder = 2, Cube = 3 }
 
     public sealed class GameObject : Object
     {
@@ -16,7 +16,6 @@ namespace UnityEngine
         string m_Tag = "Untagged";
         int m_Layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             m_Name = name;
@@ -24,10 +23,6 @@ namespace UnityEngine
             t.m_GameObject = this;
             m_Components.Add(t);
             EngineLoop.Objects.Add(this);
-        }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var c in components) AddComponent(c);
         }
 
         public Transform transform => (Transform)m_Components[0];
@@ -83,8 +78,6 @@ namespace UnityEngine
         // The GetComponent family (interfaces and base classes count).
         public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => type.IsInstanceOfType(c));
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public Component[] GetComponents(Type type) => m_Components.Where(c => type.IsInstanceOfType(c)).ToArray();
         public T[] GetComponents<T>() => m_Components.Where(c => c is T).Cast<T>().ToArray();
 
         IEnumerable<Component> InChildren(Type type, bool includeInactive)
@@ -100,17 +93,12 @@ namespace UnityEngine
                 if (includeInactive || t.m_GameObject.activeInHierarchy)
                     foreach (var c in t.m_GameObject.m_Components) if (type.IsInstanceOfType(c)) yield return c;
         }
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => InChildren(type, includeInactive).FirstOrDefault();
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)InChildren(typeof(T), includeInactive).FirstOrDefault();
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => InChildren(type, includeInactive).ToArray();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => InChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public Component GetComponentInParent(Type type) => InParent(type, false).FirstOrDefault();
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => InParent(typeof(T), includeInactive).Cast<T>().ToArray();
 
         // Active objects only; "a/b" walks a path from a root ("/a/b" too).
         public static GameObject Find(string name)

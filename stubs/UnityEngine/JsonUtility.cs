@@ -22,8 +22,6 @@ namespace UnityEngine
             Culture = CultureInfo.InvariantCulture,
         };
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
         public static string ToJson(object obj, bool prettyPrint)
         {
             if (obj == null) return "";

@@ -16,7 +16,6 @@ namespace UnityEngine
         public Mesh() { m_Name = ""; }
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])(value ?? new Vector3[0]).Clone(); RecalculateBounds(); } }
-        public int vertexCount => m_Vertices.Length;
         public Vector3[] normals { get => (Vector3[])m_Normals.Clone(); set => m_Normals = (Vector3[])(value ?? new Vector3[0]).Clone(); }
         public Vector2[] uv { get => (Vector2[])m_UV.Clone(); set => m_UV = (Vector2[])(value ?? new Vector2[0]).Clone(); }
         public Bounds bounds { get => m_Bounds; set => m_Bounds = value; }
@@ -41,15 +40,6 @@ namespace UnityEngine
             if (submesh < 0 || submesh >= m_SubMeshes.Count) { Debug.LogError("Failed setting triangles. Submesh index is out of bounds."); return; }
             m_SubMeshes[submesh] = (int[])triangles.Clone();
             RecalculateBounds();
-        }
-        public void SetTriangles(List<int> triangles, int submesh) => SetTriangles(triangles.ToArray(), submesh);
-        public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].Clone();
-
-        public void Clear()
-        {
-            m_Vertices = new Vector3[0]; m_Normals = new Vector3[0]; m_UV = new Vector2[0];
-            m_SubMeshes = new List<int[]>();
-            m_Bounds = default;
         }
 
         public void RecalculateBounds()

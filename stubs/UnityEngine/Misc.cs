@@ -41,7 +41,6 @@ namespace UnityEngine
             }
             set => s_PersistentDataPath = value;
         }
-        public static bool isPlaying => true;
         public static void Quit() => EngineLoop.QuitRequested = true;
     }
 
@@ -55,28 +54,18 @@ namespace UnityEngine
         }
         static string Text(object message) => message?.ToString() ?? "Null";
         public static void Log(object message) => Write(Text(message));
-        public static void Log(object message, Object context) => Write(Text(message));
-        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => Write("Warning: " + Text(message));
-        public static void LogWarningFormat(string format, params object[] args) => Write("Warning: " + string.Format(format, args));
         public static void LogError(object message) => Write("Error: " + Text(message));
-        public static void LogError(object message, Object context) => Write("Error: " + Text(message));
-        public static void LogErrorFormat(string format, params object[] args) => Write("Error: " + string.Format(format, args));
         public static void LogException(Exception exception) => Write("Exception: " + exception);
-        public static void LogException(Exception exception, Object context) => Write("Exception: " + exception);
-        public static void Assert(bool condition) { if (!condition) Write("Error: Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("Error: Assertion failed: " + Text(message)); }
     }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
     public sealed class Canvas : Behaviour
     {
@@ -89,37 +78,13 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class SerializeField : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         internal readonly Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : Attribute
-    {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 }

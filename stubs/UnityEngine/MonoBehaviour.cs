@@ -18,9 +18,6 @@ namespace UnityEngine
             }
             return EngineLoop.StartCoroutine(this, routine);
         }
-        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(this, c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, c => c.m_Routine == routine);
-        public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, c => true);
     }
 
     public class YieldInstruction { }

@@ -2,7 +2,6 @@
 // with Unity's fake null after Destroy, Destroy at frame end, DestroyImmediate, Instantiate (deep clone of a
 // hierarchy with references remapped into the clone) and FindObject(s)OfType.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -36,25 +35,18 @@ namespace UnityEngine
         }
 
         public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => EngineLoop.DestroyNow(obj);
-
-        public static void DontDestroyOnLoad(Object target) { } // one scene at a time here: nothing survives LoadScene
 
         // Copy of a non-scene object (material, mesh, texture); scene objects are cloned by EngineLoop.
         internal virtual Object CloneAsset() => throw new NotSupportedException("Instantiate of " + GetType().Name);
 
         public static Object Instantiate(Object original) => EngineLoop.Instantiate(original, null, false, null, null);
         public static Object Instantiate(Object original, Transform parent) => EngineLoop.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
-            EngineLoop.Instantiate(original, parent, instantiateInWorldSpace, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
             EngineLoop.Instantiate(original, null, true, position, rotation);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
             EngineLoop.Instantiate(original, parent, true, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Instantiate((Object)original, parent, worldPositionStays);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Instantiate((Object)original, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
@@ -68,7 +60,6 @@ namespace UnityEngine
             for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
             return arr as Object[] ?? found.ToArray();
         }
-        public static T[] FindObjectsOfType<T>() where T : Object => EngineLoop.FindAll(typeof(T)).Cast<T>().ToArray();
         public static Object FindObjectOfType(Type type) => EngineLoop.FindAll(type).FirstOrDefault();
         public static T FindObjectOfType<T>() where T : Object => (T)EngineLoop.FindAll(typeof(T)).FirstOrDefault();
     }

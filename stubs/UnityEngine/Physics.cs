@@ -13,35 +13,22 @@ namespace UnityEngine
         internal Vector3 m_Point, m_Normal;
         internal float m_Distance;
         public Vector3 point => m_Point;
-        public Vector3 normal => m_Normal;
-        public float distance => m_Distance;
-        public Collider collider => m_Collider;
         public Transform transform => m_Collider?.transform;
-        public Rigidbody rigidbody => null;
     }
-
-    public class Rigidbody : Component { }
 
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(origin, direction, maxDistance, layerMask).Count > 0;
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = Cast(origin, direction, maxDistance, layerMask);
             hitInfo = hits.FirstOrDefault();
             return hits.Count > 0;
         }
-        public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(ray.origin, ray.direction, maxDistance, layerMask);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(ray.origin, ray.direction, maxDistance, layerMask).ToArray();
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) =>
             Cast(origin, direction, maxDistance, layerMask).ToArray();
 
@@ -106,9 +93,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         [SerializeField] bool m_Enabled = true;
-        [SerializeField] bool m_IsTrigger;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
         public Bounds bounds => WorldBounds();
         internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
         internal virtual bool Intersect(Vector3 o, Vector3 d, out float t, out Vector3 normal) { t = 0; normal = Vector3.zero; return false; }
@@ -117,7 +102,6 @@ namespace UnityEngine
     public class BoxCollider : Collider
     {
         [SerializeField] Vector3 m_Center = Vector3.zero, m_Size = Vector3.one;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
         public Vector3 size { get => m_Size; set => m_Size = value; }
 
         internal override Bounds WorldBounds() => Physics.WorldBounds(transform, new Bounds(m_Center, m_Size));
@@ -155,8 +139,6 @@ namespace UnityEngine
     {
         [SerializeField] Vector3 m_Center = Vector3.zero;
         [SerializeField] float m_Radius = 0.5f;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public float radius { get => m_Radius; set => m_Radius = value; }
 
         float WorldRadius { get { var s = transform.lossyScale; return m_Radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
         internal override Bounds WorldBounds() => new Bounds(transform.TransformPoint(m_Center), Vector3.one * (2f * WorldRadius));
@@ -183,10 +165,6 @@ namespace UnityEngine
         [SerializeField] Vector3 m_Center = Vector3.zero;
         [SerializeField] float m_Radius = 0.5f, m_Height = 2f;
         [SerializeField] int m_Direction = 1;
-        public Vector3 center { get => m_Center; set => m_Center = value; }
-        public float radius { get => m_Radius; set => m_Radius = value; }
-        public float height { get => m_Height; set => m_Height = value; }
-        public int direction { get => m_Direction; set => m_Direction = value; }
 
         Mesh Shape => GetComponent<MeshFilter>()?.sharedMesh;
         internal override Bounds WorldBounds()

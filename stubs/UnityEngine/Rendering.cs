@@ -2,7 +2,6 @@
 // rendering data the code reads and writes (colours, textures, texture scale/offset, render queue, materials
 // per renderer, meshes); nothing is drawn.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -32,7 +31,6 @@ namespace UnityEngine
         public Material(Shader shader) { m_Name = ""; m_Shader = shader; colors["_Color"] = Color.white; }
         public Material(Material source) { m_Name = source.m_Name; CopyPropertiesFromMaterial(source); }
 
-        public Shader shader { get => m_Shader; set => m_Shader = value; }
         public int renderQueue { get; set; } = 2000;
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
@@ -115,20 +113,7 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         [SerializeField] internal Mesh m_Mesh;
-        bool m_Owned;   // `mesh` was used: the mesh is this filter's own
 
-        public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; m_Owned = false; } }
-        // The first query copies a shared mesh for this object (or creates an empty one).
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh == null) m_Mesh = new Mesh();
-                else if (!m_Owned) m_Mesh = m_Mesh.Copy(m_Mesh.name + " Instance");
-                m_Owned = true;
-                return m_Mesh;
-            }
-            set { m_Mesh = value; m_Owned = true; }
-        }
+        public Mesh sharedMesh { get => m_Mesh; set { m_Mesh = value; } }
     }
 }

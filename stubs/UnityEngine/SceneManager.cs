@@ -2,13 +2,11 @@
 // and AsyncOperation. Only EngineLoop.LoadScene builds a scene; LoadSceneAsync/UnloadSceneAsync keep the list
 // of loaded scene names.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
     }
 }
 

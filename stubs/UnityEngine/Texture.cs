@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Texture : Object
     {
@@ -26,9 +26,6 @@ namespace UnityEngine
             m_Width = width; m_Height = height;
             m_Pixels = new byte[width * height * 4];
         }
-
-        public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
         internal override Object CloneAsset() =>
             new Texture2D(m_Width, m_Height) { m_Pixels = (byte[])m_Pixels.Clone(), wrapMode = wrapMode };
@@ -72,6 +69,5 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
             new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot };
         public Texture2D texture => m_Texture;
-        public Rect rect => m_Rect;
     }
 }

@@ -19,8 +19,6 @@ namespace Zenject
         private readonly List<Binding> bindings = new List<Binding>();
         private readonly Dictionary<Type, object> singletons = new Dictionary<Type, object>(); // AsSingle: one per concrete type
 
-        public DiContainer() : this(null, Array.Empty<GameObject>()) { }
-
         internal DiContainer(DiContainer parent, IReadOnlyList<GameObject> roots)
         {
             this.parent = parent;
@@ -39,8 +37,6 @@ namespace Zenject
             bindings.Add(b);
             return b;
         }
-
-        public TContract Resolve<TContract>() => (TContract)Resolve(typeof(TContract));
 
         // Looks in this container, then in its parents; the owning container builds the instance.
         public object Resolve(Type contract)
