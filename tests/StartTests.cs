@@ -19,7 +19,7 @@ public class StartTests : StartFixture
     }
 
     [Fact]
-    public void TabsIsoViewZoomAndQuitDialog()
+    public void TabsIsoViewZoomPanningAndQuitDialog()
     {
         Press("ObjectsTab");
         Assert.Equal(MODE.OBJECTS, ManagerClass.state);
@@ -35,6 +35,13 @@ public class StartTests : StartFixture
 
         Press("ZoomOutButton");
         Assert.Equal(11, Manager.mainCam.orthographicSize);
+
+        // panning needs the pointer off the pressed button, which then loses the focus
+        UnityEngine.EventSystems.PointerInput.Enter(Find("RegTarget"));
+        EngineLoop.PressKey(KeyCode.D);
+        EngineLoop.AdvanceTime(1);
+        EngineLoop.ReleaseKey(KeyCode.D);
+        Assert.True(Manager.mainCam.transform.position.x > 4);
 
         Press("QuitButton");
         Press("NoButton");

@@ -266,6 +266,7 @@ public class UIController : MonoBehaviour {
         this.buildWallsToggle.OnValueChangedAsObservable().Subscribe(UpdateWallBuildFlag);
         this.CeilingVisibilityToggle.OnValueChangedAsObservable().Subscribe(NotifyCeilingToggle);
         EverythingButCeilingVisibilityToggle.OnValueChangedAsObservable().Subscribe(NotifyEverythingButCeilingToggle);
+        MakeUIElementsUnfocusOnMouseExit();
     }
 
     /// <summary>
