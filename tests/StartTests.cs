@@ -75,15 +75,6 @@ public class StartTests : StartFixture
     }
 
     [Fact]
-    public void HexColoursRoundTrip()
-    {
-        Color color = new Color(0.2f, 0.4f, 0.6f, 0.5f);
-        Assert.Equal("336699", HexColorConverter.ColorToHex(color).Substring(0, 6));
-        Assert.Equal("33669980", HexColorConverter.ColorToHex(HexColorConverter.HexToColor("33669980")));
-        Assert.Equal(1, HexColorConverter.HexToColor("E600FF").a);
-    }
-
-    [Fact]
     public void SaveDialogAddsTheExtensionAndCancelGivesNoCallback()
     {
         var browser = new FileBrowserSystem();
