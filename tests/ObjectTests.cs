@@ -25,9 +25,9 @@ public class ObjectTests : StartFixture
     public void WindowIsCutIntoTheWallAndTheSideViewMovesIt()
     {
         Press("WallsToggle");
-        Draw(0, 0, 4, 0, 4, 3, 0, 3, 0, 0);
+        Draw(0, 0, 5, 0, 5, 4, 0, 4, 0, 0);
         Press("ObjectsTab");
-        Spawn(1, "Fenster 100x120", 1.5f, 0);
+        Spawn(1, "Fenster 60x60", 3, 0);
 
         BoxObject window = BoxObject.AllBoxObjects.Single();
         GameObject wall = window.ParentWall.gameObject;
@@ -35,22 +35,24 @@ public class ObjectTests : StartFixture
         Assert.Same(wall.transform, window.transform.parent);
         Assert.True(wall.GetComponent<MeshFilter>().sharedMesh.vertices.Length > 24);
         Assert.True(Find("PlacementCamera").activeSelf);
-        Assert.Equal(new[] { "1", "2", "0.4", "0.9" }, new[] { Field("DistLeftInputField"), Field("DistRightInputField"), Field("DistUpInputField"), Field("DistDownInputField") });
+        Assert.Equal(new[] { "2.7", "1.7", "0.5", "1.4" }, new[] { Field("DistLeftInputField"), Field("DistRightInputField"), Field("DistUpInputField"), Field("DistDownInputField") });
 
-        Type("DistLeftInputField", "0.5");
-        Assert.Equal(1, window.transform.position.x, 3);
-        Assert.Equal("2.5", Field("DistRightInputField"));
+        Type("DistLeftInputField", "1");
+        Assert.Equal(1, window.GetComponent<Renderer>().bounds.min.x, 3);
+        Assert.Equal("3.4", Field("DistRightInputField"));
         Press("ResetPlacementButton");
-        Assert.Equal(2, window.transform.position.x, 3);
+        Assert.Equal(2.5f, window.transform.position.x, 3);
 
         Press("EndPlacementButton");
         Assert.False(Find("PlacementCamera").activeSelf);
         GameObject finalWall = window.ParentWall.gameObject;
         Assert.Equal(4, Manager.outsideWallsOverall.Count);
         Assert.Contains(finalWall, Manager.outsideWallsOverall);
-        // the opening moved with the window: the wall is solid where the window stood first
-        Assert.True(Physics.Raycast(new Vector3(1.5f, 1.5f, -5), Vector3.forward, out RaycastHit hit, 10) && hit.transform == finalWall.transform);
-        Assert.True(Physics.Raycast(new Vector3(2f, 1.5f, -5), Vector3.forward, out hit, 10) && hit.transform == window.transform);
+        // the opening moved with the window: the cut wall's mesh has its edges at the final place only
+        float[] edges = finalWall.GetComponent<MeshFilter>().sharedMesh.vertices.Select(v => finalWall.transform.TransformPoint(v).x).ToArray();
+        Assert.Contains(edges, x => Mathf.Abs(x - 2.2f) < 0.001f);
+        Assert.DoesNotContain(edges, x => Mathf.Abs(x - 3.3f) < 0.001f);
+        Assert.True(Physics.Raycast(new Vector3(2.5f, 1.7f, -5), Vector3.forward, out RaycastHit hit, 10) && hit.transform == window.transform);
         AssertNoExceptions();
     }
 

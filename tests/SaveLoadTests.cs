@@ -100,6 +100,12 @@ public class SaveLoadTests : StartFixture
         Material[] faces = cutWall.GetComponent<Renderer>().sharedMaterials;
         Assert.Equal(4, faces[0].mainTexture.width);
         Assert.Equal(new Color(0, 0, 1), faces[2].color);
+        // the objects have their real size again, the door still stands on the floor
+        Bounds window = BoxObject.AllBoxObjects.Single(b => b.SubType == SUBTYPE.WINDOW).GetComponent<Renderer>().bounds;
+        Bounds door = BoxObject.AllBoxObjects.Single(b => b.SubType == SUBTYPE.DOOR).GetComponent<Renderer>().bounds;
+        Assert.True(window.size == new Vector3(1, 1.2f, 0.3f), window.size.ToString());
+        Assert.True(door.size == new Vector3(0.9f, 2, 0.3f), door.size.ToString());
+        Assert.Equal(0, door.min.y, 3);
 
         File.Delete(file);
         DialogAnswers.Enqueue(DataDir);

@@ -402,7 +402,10 @@ namespace Box
             GameObject obj = GameObject.CreatePrimitive(PrimitiveType.Cube);
             obj.name = name;
             obj.transform.parent = parent;
-            obj.transform.localScale = size;
+            // scale 1: the mesh and the collider have the object's real size
+            Mesh mesh = obj.GetComponent<MeshFilter>().sharedMesh;
+            mesh.vertices = mesh.vertices.Select(v => Vector3.Scale(v, size)).ToArray();
+            obj.GetComponent<BoxCollider>().size = size;
             obj.transform.position = new Vector3(0, height, 0);
             obj.GetComponent<Renderer>().sharedMaterial = NewMaterial(name, subType == SUBTYPE.DOOR ? new Color(0.55f, 0.35f, 0.2f) : new Color(0.6f, 0.8f, 1));
             BoxObject boxObject = obj.AddComponent<BoxObject>();
