@@ -83,10 +83,15 @@ public class ObjectTests : StartFixture
         Press("WallsToggle");
         Draw(0, 0, 4, 0);
         Press("CuttingModeToggle");
+        // while cutting, only cutting itself can be switched
+        string[] freeform = { "BuildToggle", "FloorsToggle", "WallsToggle", "CeilingToggle", "ClearButton", "ClearAllButton", "StartPointButton" };
+        Assert.All(freeform, name => Assert.False(Find(name).GetComponent<Selectable>().interactable));
+        Assert.True(Find("CuttingModeToggle").GetComponent<Selectable>().interactable);
         At(1, 0);
         PointerInputEnterArea();
         ClickArea();
         Press("CuttingModeToggle");
+        Assert.All(freeform, name => Assert.True(Find(name).GetComponent<Selectable>().interactable));
 
         float[] lengths = Manager.outsideWallsOverall.Select(w => w.transform.localScale.x).OrderBy(l => l).ToArray();
         Assert.Equal(2, lengths.Length);

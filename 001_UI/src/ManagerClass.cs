@@ -1266,10 +1266,12 @@ namespace Box
             if (!isOn)
             {
                 SwitchState(MODE.FREEFORM);
+                UIC.ActivateUIElements();
                 return;
             }
 
             SwitchState(MODE.CUTTING);
+            UIC.DeactivateElements(UIC.elementsFreeformUI);
             // a thin blade that shows where the wall will be split
             currTool = GameObject.CreatePrimitive(PrimitiveType.Cube);
             currTool.name = "CuttingTool";
