@@ -40,6 +40,12 @@ public class ObjectTests : StartFixture
         Type("DistLeftInputField", "1");
         Assert.Equal(1, window.GetComponent<Renderer>().bounds.min.x, 3);
         Assert.Equal("3.4", Field("DistRightInputField"));
+        // from the wall's other side left and right are swapped
+        Press("SwitchSideButton");
+        Assert.Equal(new[] { "3.4", "1" }, new[] { Field("DistLeftInputField"), Field("DistRightInputField") });
+        Type("DistLeftInputField", "2.4");
+        Assert.Equal(2.6f, window.GetComponent<Renderer>().bounds.max.x, 3);
+        Assert.Equal("2", Field("DistRightInputField"));
         Press("ResetPlacementButton");
         Assert.Equal(2.5f, window.transform.position.x, 3);
 

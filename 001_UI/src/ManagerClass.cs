@@ -80,10 +80,11 @@ namespace Box
         private GameObject wallsParent;
         private Texture2D groundPlanTexture;
         private GameObject buildDummyPrefab;
-        // the object shown in the side view, the wall mesh before its cut and the distances last applied
+        // the object shown in the side view, the wall mesh before its cut and the distances last applied,
+        // with the side they were seen from
         private BoxObject placedObject;
         private Mesh meshBeforePlacement;
-        private float appliedUp, appliedDown, appliedLeft, appliedRight;
+        private float appliedUp, appliedDown, appliedLeft, appliedRight, appliedSide;
 
         [Inject]
         private void Inject(SaveLoader saveLoader, TextureManager textureManager)
@@ -1149,6 +1150,7 @@ namespace Box
             {
                 finalWall = CutIntoWall(boxObject);
             }
+            currObjTarget = finalWall;
 
             // the side view shows the object in its wall with the distances to the wall's edges
             UIC.SwitchPlacementMode(finalWall.transform);
@@ -1198,6 +1200,9 @@ namespace Box
                 return;
             }
 
+            // The left field tells the gap to the wall's start (-x) as long as the side view looks at the
+            // wall's front; from behind the sides are swapped.
+            float side = Vector3.Dot(UIC.placementCam.transform.forward, wall.forward) < 0 ? 1 : -1;
             Vector3 move = Vector3.zero;
             if (userRequestedObjectResetPos)
             {
@@ -1205,11 +1210,14 @@ namespace Box
                 Vector3 middle = wall.TransformPoint(Vector3.zero);
                 move = new Vector3(middle.x - placedObject.transform.position.x, 0, middle.z - placedObject.transform.position.z);
             }
+            else if (side != appliedSide)
+            {
+                // the side view was turned to the wall's other side
+                SyncPaddings();
+                return;
+            }
             else if (paddingObjLeft != appliedLeft || paddingObjRight != appliedRight || paddingObjUp != appliedUp || paddingObjDown != appliedDown)
             {
-                // The left field tells the gap to the wall's start (-x) as long as the side view looks at the
-                // wall's front; from behind the sides are swapped.
-                float side = Vector3.Dot(UIC.placementCam.transform.forward, wall.forward) < 0 ? 1 : -1;
                 move = wall.right * side * ((paddingObjLeft - appliedLeft) - (paddingObjRight - appliedRight))
                        + Vector3.up * ((paddingObjDown - appliedDown) - (paddingObjUp - appliedUp));
             }
@@ -1236,6 +1244,7 @@ namespace Box
             float fromStart = (local.x + 0.5f) * wall.localScale.x - halfObject;
             float fromEnd = (0.5f - local.x) * wall.localScale.x - halfObject;
             bool fromFront = Vector3.Dot(UIC.placementCam.transform.forward, wall.forward) < 0;
+            appliedSide = fromFront ? 1 : -1;
 
             paddingObjLeft = appliedLeft = (float)Math.Round(fromFront ? fromStart : fromEnd, 2);
             paddingObjRight = appliedRight = (float)Math.Round(fromFront ? fromEnd : fromStart, 2);
