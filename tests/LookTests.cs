@@ -42,7 +42,8 @@ public class LookTests : StartFixture
     public void TextureLoadsOntoTheWallWithItsBytesAndClears()
     {
         Wall wall = SelectFirstWallWithDetailWindow();
-        string png = Path.Combine(Path.GetTempPath(), "box-test-texture.png");
+        Directory.CreateDirectory(DataDir);
+        string png = Path.Combine(DataDir, "box-test-texture.png");
         File.WriteAllBytes(png, Png(8, 4));
         DialogAnswers.Enqueue(png);
         Press("LoadTextureButton");
@@ -68,7 +69,8 @@ public class LookTests : StartFixture
     public void NotAnImageOrNothingSelectedChangesNothing()
     {
         Draw(0, 0, 4, 0, 4, 3);
-        string text = Path.Combine(Path.GetTempPath(), "box-test-not-an-image.png");
+        Directory.CreateDirectory(DataDir);
+        string text = Path.Combine(DataDir, "box-test-not-an-image.png");
         File.WriteAllText(text, "no image");
         Manager.LoadTexture(text);
         Assert.Contains(EngineLoop.Log, line => line.Contains("nichts ausgewählt"));

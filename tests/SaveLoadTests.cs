@@ -56,6 +56,10 @@ public class SaveLoadTests : StartFixture
         Press("RoomDetailInfoButton");
         Find("RegionDropdown").GetComponent<TMPro.TMP_Dropdown>().value = 0;
 
+        // a cancelled dialog saves nothing
+        DialogAnswers.Enqueue("");
+        Press("ExportRoomButton");
+        Assert.DoesNotContain(EngineLoop.Log, line => line == "entered save routine");
         DialogAnswers.Enqueue(DataDir);
         Press("ExportRoomButton");
         string file = Path.Combine(DataDir, "test raum 1.json");

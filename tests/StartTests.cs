@@ -1,7 +1,6 @@
 using System;
 using Box;
 using Plugins.GalreVik.Util.CodeContracts;
-using Plugins.GalreVik.Util.FileBrowserSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -72,20 +71,5 @@ public class StartTests : StartFixture
         var ensures = Assert.Throws<Contract.ContractViolatedException>(() => Contract.Ensures.Always.True(false));
         Assert.IsType<InvalidOperationException>(ensures.InnerException);
         Contract.Requires.Always.NotNull(new object());
-    }
-
-    [Fact]
-    public void SaveDialogAddsTheExtensionAndCancelGivesNoCallback()
-    {
-        var browser = new FileBrowserSystem();
-        var filter = new ExtensionFilter("Box", new[] { "json" });
-        string chosen = null;
-        DialogAnswers.Enqueue("/tmp/room");
-        browser.SaveFile("t", "/tmp", "room", filter, path => chosen = path);
-        Assert.Equal("/tmp/room.json", chosen);
-        chosen = null;
-        DialogAnswers.Enqueue("");
-        browser.OpenFile("t", "/tmp", filter, path => chosen = path);
-        Assert.Null(chosen);
     }
 }

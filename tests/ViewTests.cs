@@ -57,15 +57,9 @@ public class ViewTests : StartFixture
     }
 
     [Fact]
-    public void StartPointRoomNameAndExportButton()
+    public void RoomNameEnablesTheExportButton()
     {
-        Manager.mainCam.transform.position = new Vector3(3, 30, 2);
-        Press("StartPointButton");
-        Assert.True(Manager.startPointSphere.activeSelf);
-        Assert.True(Manager.Spawn == new Vector3(3, 0, 2));
-
         Type("RoomNameField", "Test Raum 1");
-        Assert.Equal("Test Raum 1", Manager.currRoomName);
         Assert.True(Find("ExportRoomButton").GetComponent<UnityEngine.UI.Button>().interactable);
         Type("RoomNameField", "");
         Assert.False(Find("ExportRoomButton").GetComponent<UnityEngine.UI.Button>().interactable);

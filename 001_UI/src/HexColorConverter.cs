@@ -11,17 +11,6 @@ public static class HexColorConverter
 {
     public static Color HexToColor(string hex)
     {
-        if (hex == null)
-        {
-            throw new ArgumentNullException(nameof(hex));
-        }
-
-        hex = hex.Trim().TrimStart('#');
-        if (hex.Length != 6 && hex.Length != 8)
-        {
-            throw new FormatException("Expected RRGGBB or RRGGBBAA but got \"" + hex + "\"");
-        }
-
         byte r = ParseByte(hex, 0);
         byte g = ParseByte(hex, 2);
         byte b = ParseByte(hex, 4);

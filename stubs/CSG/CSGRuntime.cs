@@ -1,8 +1,8 @@
-// Stand-in for the CSG (constructive solid geometry) library's CSGRuntime.Subtract: no served package
-// subtracts meshes, so this cuts the object's box out of the wall's box-shaped solid in the wall's local
-// frame (wall mesh: a box, local x along the wall, y height, z thickness). The wall's solid is read back
-// from its mesh (any union of axis-aligned boxes, so earlier openings stay), split on a grid through every
-// vertex and the cut box; the cells left after the cut give the outer faces. The result is ONE mesh with
+// Stand-in for the CSG (constructive solid geometry) library's CSGRuntime.Subtract: it cuts the object's
+// box out of the wall's box-shaped solid in the wall's local frame (wall mesh: a box, local x along the
+// wall, y height, z thickness). The wall's solid is read back from its mesh (any union of axis-aligned
+// boxes, so earlier openings stay), split on a grid through every vertex and the cut box; the cells left
+// after the cut give the outer faces. The result is ONE mesh with
 // six face submeshes in the wall's material order:
 //   0 back (-z), 1 top (+y), 2 front (+z), 3 bottom (-y), 4 left (-x), 5 right (+x);
 // each quad (an opening's inner faces too) goes into the submesh of its normal.

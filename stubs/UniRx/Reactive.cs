@@ -57,12 +57,8 @@ namespace UniRx
         public void Dispose() { stopped = true; observers.Clear(); }
     }
 
-    public interface IReadOnlyReactiveProperty<T> : IObservable<T>
-    {
-    }
-
     // A new subscriber gets the current value at once (when there is one); setting Value notifies only on change.
-    public class ReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
+    public class ReactiveProperty<T> : IObservable<T>, IDisposable
     {
         private readonly Subject<T> subject = new Subject<T>();
         private T value;

@@ -24,6 +24,5 @@ namespace UnityEngine.EventSystems
         public int pointerId { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; }
     }
 }

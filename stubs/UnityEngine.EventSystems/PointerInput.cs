@@ -89,7 +89,6 @@ namespace UnityEngine.EventSystems
                 d.hovered = new List<GameObject>(mouse.hovered);
             }
             d.button = button;
-            d.clickCount = 1;
 
             EngineLoop.PressMouseButton((int)button);
             EventSystem es = EventSystem.current;

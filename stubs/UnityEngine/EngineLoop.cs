@@ -66,8 +66,6 @@ namespace UnityEngine
             FrameCount++;
             TimeNow += FrameTime;
             Time.deltaTime = FrameTime;
-            Time.time = (float)TimeNow;
-            Time.frameCount = FrameCount;
             behaviours.RemoveAll(b => b.m_Destroyed);
             bool any;
             do

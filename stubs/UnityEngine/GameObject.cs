@@ -59,8 +59,7 @@ namespace UnityEngine
         {
             if (componentType == typeof(Transform)) return null;
             foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+                if (!rc.m_Type0.IsAbstract && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             for (var t = componentType; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 if (t.IsDefined(typeof(DisallowMultipleComponent), false) && GetComponent(t) != null)
                 {
@@ -100,21 +99,8 @@ namespace UnityEngine
         public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
         public T GetComponentInParent<T>(bool includeInactive) => (T)(object)InParent(typeof(T), includeInactive).FirstOrDefault();
 
-        // Active objects only; "a/b" walks a path from a root ("/a/b" too).
-        public static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                var parts = name.TrimStart('/').Split('/');
-                foreach (var root in EngineLoop.Objects.Where(o => o.transform.m_Parent == null && o.m_Name == parts[0] && o.activeInHierarchy))
-                {
-                    var t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return EngineLoop.Objects.FirstOrDefault(o => o.m_Name == name && o.activeInHierarchy);
-        }
+        // The first active object of that name.
+        public static GameObject Find(string name) => EngineLoop.Objects.FirstOrDefault(o => o.m_Name == name && o.activeInHierarchy);
 
         // Cube 1x1x1 (BoxCollider), Sphere r 0.5 (SphereCollider), Cylinder height 2 r 0.5 (CapsuleCollider),
         // each with MeshFilter, MeshRenderer and the default material.

@@ -12,7 +12,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Additive = 1 }
 
     public struct Scene
     {
@@ -40,11 +40,10 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene(s_Active);
         public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        // Only additive loading is used: the scene joins the list.
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
-            if (mode == LoadSceneMode.Single) s_Loaded.Clear();
             if (!s_Loaded.Contains(sceneName)) s_Loaded.Add(sceneName);
-            if (mode == LoadSceneMode.Single) s_Active = sceneName;
             return new AsyncOperation();
         }
         public static AsyncOperation UnloadSceneAsync(string sceneName)

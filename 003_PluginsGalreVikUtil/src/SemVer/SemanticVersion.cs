@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using UnityEngine;
 
@@ -12,7 +11,7 @@ namespace Plugins.GalreVik.Util.SemVer
     {
         /// <summary>
         /// The running program's version (Application.version, e.g. "1.6.1"); missing parts count
-        /// as 0 and a suffix like "-beta" is left out.
+        /// as 0.
         /// </summary>
         public static SemanticVersion Current => FromString(Application.version);
 
@@ -30,14 +29,10 @@ namespace Plugins.GalreVik.Util.SemVer
         private static SemanticVersion FromString(string version)
         {
             var parts = new int[3];
-            var core = (version ?? string.Empty).Trim().TrimStart('v', 'V').Split('-', '+')[0];
-            var numbers = core.Split('.');
+            var numbers = version.Split('.');
             for (int i = 0; i < parts.Length && i < numbers.Length; i++)
             {
-                if (!int.TryParse(numbers[i], NumberStyles.None, CultureInfo.InvariantCulture, out parts[i]))
-                {
-                    throw new FormatException("Not a version major.minor.patch: \"" + version + "\"");
-                }
+                parts[i] = int.Parse(numbers[i], CultureInfo.InvariantCulture);
             }
 
             return new SemanticVersion(parts[0], parts[1], parts[2]);
