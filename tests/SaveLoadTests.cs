@@ -125,18 +125,39 @@ public class SaveLoadTests : StartFixture
     }
 
     [Fact]
-    public void NotJsonIsRefusedAndAMissingFileDoesNothing()
+    public void FailedLoadsKeepTheRoomAndFailuresAreShown()
     {
         Press("WallsToggle");
         Draw(0, 0, 4, 0, 4, 3);
+        int walls = Manager.outsideWallsOverall.Count;
         Directory.CreateDirectory(DataDir);
         string text = Path.Combine(DataDir, "room.txt");
         File.WriteAllText(text, "{}");
 
-        Manager.exporter.Load(text);
+        ImportBehindTheLicenceCheck(text);
         Assert.Contains(EngineLoop.Log, line => line == "Error: Was not a JSON file! :(");
-        Manager.exporter.Load(Path.Combine(DataDir, "missing.json"));
-        Assert.Empty(Manager.floors);
+        Assert.Equal("Der Raum konnte nicht geladen werden: keine JSON-Datei.", Find("Question").GetComponent<Text>().text);
+        Press("OkButton");
+        ImportBehindTheLicenceCheck(Path.Combine(DataDir, "missing.json"));
+        Assert.Equal("Der Raum konnte nicht geladen werden.", Find("Question").GetComponent<Text>().text);
+        Assert.False(Find("LoadingScreen").activeSelf);
+        Assert.Equal(walls, Manager.outsideWallsOverall.Count);
+        Press("OkButton");
+
+        Type("RoomNameField", "Raum");
+        DialogAnswers.Enqueue(Path.Combine(DataDir, "missing", "raum.json"));
+        Press("ExportRoomButton");
+        Assert.Equal("Der Raum konnte nicht gespeichert werden.", Find("Question").GetComponent<Text>().text);
+        Press("OkButton");
+
+        // a deco object whose wall is not in the file keeps its place, the rest loads on
+        string deco = Path.Combine(DataDir, "deco.json");
+        File.WriteAllText(deco, "{\"VersionNo\":\"1.6.1\",\"NumberOfObjects\":2,\"ObjectInfos\":["
+            + "{\"ObjectName\":\"Bild 80x60\",\"parentID\":7,\"HexForCol\":\"FFFFFFFF\",\"Pos\":{\"x\":1,\"y\":1,\"z\":0}},"
+            + "{\"ObjectName\":\"Bild 80x60\",\"parentID\":-1,\"HexForCol\":\"FFFFFFFF\",\"Pos\":{\"x\":2,\"y\":1,\"z\":0}}]}");
+        ImportBehindTheLicenceCheck(deco);
         AssertNoExceptions();
+        Assert.Equal(2, BoxObject.AllBoxObjects.Count);
+        Assert.False(Find("LoadingScreen").activeSelf);
     }
 }

@@ -41,6 +41,14 @@ public class StartTests : StartFixture
         EngineLoop.AdvanceTime(1);
         EngineLoop.ReleaseKey(KeyCode.D);
         Assert.True(Manager.mainCam.transform.position.x > 4);
+        // a chosen dropdown loses the focus as the pointer enters the drawing area, too
+        Press("RoomDetailInfoButton");
+        Press("RegionDropdown");
+        UnityEngine.EventSystems.PointerInput.Enter(Find("RegTarget"));
+        EngineLoop.PressKey(KeyCode.W);
+        EngineLoop.AdvanceTime(1);
+        EngineLoop.ReleaseKey(KeyCode.W);
+        Assert.True(Manager.mainCam.transform.position.z > 4);
 
         Press("QuitButton");
         Press("NoButton");
@@ -61,6 +69,10 @@ public class StartTests : StartFixture
         Manager.RoomRegion.SetValueAndForceNotify("DE/MV");
         Assert.Equal("DE / MECKLENBURG-VORPOMMERN", regions.options[regions.value].text);
         Assert.Equal("DE/MV", Manager.RoomRegion.Value);
+        regions.value = regions.options.FindIndex(o => o.text == "DE / SACHSEN");
+        Assert.Equal("DE / SACHSEN", regions.options[regions.value].text);
+        Manager.RoomRegion.SetValueAndForceNotify("DE/SAAN");
+        Assert.Equal("DE / SACHSEN-ANHALT", regions.options[regions.value].text);
     }
 
     [Fact]

@@ -624,7 +624,9 @@ public class UserInput : MonoBehaviour, IPointerEnterHandler, IPointerClickHandl
         }
 
         // A focused input field stays selected so typing does not trigger the WASD camera pan.
-        if (!EventSystem.current.isFocused)
+        GameObject selectedUI = EventSystem.current.currentSelectedGameObject;
+        UnityEngine.UI.InputField selectedField = selectedUI != null ? selectedUI.GetComponent<UnityEngine.UI.InputField>() : null;
+        if (selectedField == null || !selectedField.isFocused)
         {
             EventSystem.current.SetSelectedGameObject(null);
         }
@@ -740,9 +742,9 @@ public class UserInput : MonoBehaviour, IPointerEnterHandler, IPointerClickHandl
                 if (ManagerClass.selectedItem.GetComponentInChildren<Item>().IsOnTopOfSomethingElse)
                 {
                     // An item that is stacked on something stays attached until it moves more than
-                    // 0.15 units past its start on positive X or Z. Until then the loop waits a
+                    // 0.15 units from its start on X or Z, either way. Until then the loop waits a
                     // frame and skips the snap search.
-                    if (ManagerClass.selectedItem.transform.position.x > startPos.x + 0.15f || ManagerClass.selectedItem.transform.position.z > startPos.z + 0.15f)
+                    if (Mathf.Abs(ManagerClass.selectedItem.transform.position.x - startPos.x) > 0.15f || Mathf.Abs(ManagerClass.selectedItem.transform.position.z - startPos.z) > 0.15f)
                     {
                         ManagerClass.selectedItem.GetComponentInChildren<Item>().IsOnTopOfSomethingElse = false;
 

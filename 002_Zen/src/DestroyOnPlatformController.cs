@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Removes its own GameObject on Start when the chosen platform is OSX; every other value leaves it
-/// alone.
+/// Removes its own GameObject on Start when the chosen platform is the one the program runs on
+/// (the editor on any system, OSX and WebGL players by name, every other player StandaloneX64).
 /// </summary>
 public class DestroyOnPlatform : MonoBehaviour
 {
@@ -18,7 +18,10 @@ public class DestroyOnPlatform : MonoBehaviour
     // Functions
     void Start()
     {
-        if (TargetPlatformToDestroyThisOn == Platform.OSX)
+        Platform runningPlatform = Application.isEditor ? Platform.Editor
+            : Application.platform == RuntimePlatform.WebGLPlayer ? Platform.WebGL
+            : Application.platform == RuntimePlatform.OSXPlayer ? Platform.OSX : Platform.StandaloneX64;
+        if (TargetPlatformToDestroyThisOn == runningPlatform)
         {
             Destroy(this.gameObject);
         }

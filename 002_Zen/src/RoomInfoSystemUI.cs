@@ -92,16 +92,15 @@ public class RoomInfoSystemUI : MonoBehaviour
 
     private void UpdateRoomRegionSilent(string region)
     {
-        // Codes outside the table come back unchanged and so match only options that contain that
-        // code text.
+        // Codes outside the table come back unchanged and so match only an option whose state is
+        // that code text.
         string selectedRegionName = GetCountyFromLoadedFile(region);
 
         foreach (TMP_Dropdown.OptionData item in regionDD.options)
         {
-            // Contains, not equality, so "SACHSEN" also matches "SACHSEN-ANHALT"; the loop keeps
-            // the last match in list order, and "NONE" matches only an option whose text contains
-            // it.
-            if (item.text.Contains(selectedRegionName))
+            // The state part after the last '/' must equal the name, so "SACHSEN" does not match
+            // "SACHSEN-ANHALT" or "NIEDERSACHSEN"; "NONE" matches only an option named "NONE".
+            if (item.text.Substring(item.text.LastIndexOf('/') + 1).Trim() == selectedRegionName)
             {
                 regionDD.SetValueWithoutNotify(regionDD.options.IndexOf(item));
             }
@@ -276,9 +275,7 @@ public class RoomInfoSystemUI : MonoBehaviour
                 Region = "HESSEN";
                 break;
             case "MV":
-                // This text differs from the dropdown name, but Contains still finds
-                // "MECKLENBURG-VORPOMMERN" because it is a substring of it.
-                Region = "CKLENBURG-VORPOMMERN";
+                Region = "MECKLENBURG-VORPOMMERN";
                 break;
             case "N":
                 Region = "NIEDERSACHSEN";

@@ -206,6 +206,10 @@ public static class Program
         text.Append(toggle != null ? " isOn " + toggle.isOn : "");
         Slider slider = t.GetComponent<Slider>();
         text.Append(slider != null ? " value " + slider.value : "");
+        Dropdown dropdown = t.GetComponent<Dropdown>();
+        text.Append(dropdown != null && dropdown.options.Count > 0 ? " option '" + dropdown.options[dropdown.value].text + "'" : "");
+        TMP_Dropdown tmp = t.GetComponent<TMP_Dropdown>();
+        text.Append(tmp != null && tmp.options.Count > 0 ? " option '" + tmp.options[tmp.value].text + "'" : "");
         InputField field = t.GetComponent<InputField>();
         text.Append(field != null ? " text '" + field.text + "'" : "");
         Text label = t.GetComponent<Text>();

@@ -22,6 +22,8 @@ namespace UnityEngine.UI
 
         public string text { get { return m_Text; } set { SetText(value, true); } }
 
+        public bool isFocused { get { return m_AllowInput; } }
+
         public void SetTextWithoutNotify(string input) { SetText(input, false); }
 
         protected virtual void SetText(string value, bool sendCallback)

@@ -40,7 +40,13 @@ namespace UnityEngine
             set => s_PersistentDataPath = value;
         }
         public static void Quit() => EngineLoop.QuitRequested = true;
+        // The host is a player, never the editor; the platform is the system it runs on.
+        public static bool isEditor => false;
+        public static RuntimePlatform platform => OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer
+            : OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : RuntimePlatform.LinuxPlayer;
     }
+
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13, WebGLPlayer = 17 }
 
     // Every line goes to Console.Out and to EngineLoop.Log.
     public static class Debug

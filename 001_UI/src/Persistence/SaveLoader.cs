@@ -36,9 +36,10 @@ namespace Persistence
                 System.IO.File.WriteAllText(path, jsonStr, System.Text.Encoding.UTF8);
                 Debug.Log("Saved json to:" + path);
             }
-            catch (System.IO.IOException e)
+            catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException)
             {
                 Debug.Log("Failed to write json to " + path + " because of " + e.Message);
+                ManagerClass.Instance.UIC.ActivateOkCheck("Der Raum konnte nicht gespeichert werden.");
             }
         }
 
@@ -179,8 +180,6 @@ namespace Persistence
         public void Load(string path)
         {
             Debug.Log("entered load routine");
-            // clear current map
-            ManagerClass.Instance.Clear(true);
 
             // read file
             string data = null;
@@ -188,8 +187,10 @@ namespace Persistence
             {
                 data = System.IO.File.ReadAllText(path, System.Text.Encoding.UTF8);
             }
-            catch (System.IO.IOException)
+            catch (Exception e) when (e is System.IO.IOException || e is UnauthorizedAccessException)
             {
+                ManagerClass.Instance.UIC.ShowLoadingScreen(false);
+                ManagerClass.Instance.UIC.ActivateOkCheck("Der Raum konnte nicht geladen werden.");
                 return;
             }
 
@@ -198,8 +199,13 @@ namespace Persistence
             {
                 Debug.Log("Error: Was not a JSON file! :(");
                 Debug.Log("File was: " + path);
+                ManagerClass.Instance.UIC.ShowLoadingScreen(false);
+                ManagerClass.Instance.UIC.ActivateOkCheck("Der Raum konnte nicht geladen werden: keine JSON-Datei.");
                 return;
             }
+
+            // clear current map, only once the file could be read
+            ManagerClass.Instance.Clear(true);
 
             // spawn and setup objects
 
@@ -241,11 +247,12 @@ namespace Persistence
                 }
 
                 // NewMesh2D builds the floor from this group's waypoints. When it returns null the
-                // group is skipped, but its waypoints stay in cornerWaypointsCurrent and are
-                // claimed by the next floor.
+                // group is skipped and its waypoints leave cornerWaypointsCurrent, so the next floor
+                // claims only its own.
                 ManagerClass.selectedItem = ManagerClass.Instance.NewMesh2D(waypoints, "Floor_" + i);
                 if (ManagerClass.selectedItem == null)
                 {
+                    ManagerClass.Instance.cornerWaypointsCurrent.Clear();
                     continue;
                 }
 
@@ -515,10 +522,9 @@ namespace Persistence
                 {
                     wall = CutOutWall(obtemp.GetComponent<BoxObject>());
                 }
-                else
+                else if (obtemp.GetComponent<BoxObject>().ParentWall != null)
                 {
-                    // A deco object with no resolved parent wall makes ParentWall null and throws
-                    // here.
+                    // A deco object with no resolved parent wall keeps its place without a wall.
                     wall = obtemp.GetComponent<BoxObject>().ParentWall.gameObject;
                 }
 
