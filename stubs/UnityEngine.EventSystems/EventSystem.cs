@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.EventSystems.EventSystem (no input polling): the current event
-// system (the first enabled one), the selected object with select/deselect events, and application
-// focus (always true here).
+// system (the first enabled one) and the selected object with select/deselect events.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -14,8 +13,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get { return systems.Count > 0 ? systems[0] : null; } }
 
         public GameObject currentSelectedGameObject { get { return selected; } }
-
-        public bool isFocused { get { return true; } }
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
 
