@@ -25,6 +25,9 @@ public class Wall : Item
     public MaterialProperties propsRight;
     public MaterialProperties propsTop;
 
+    // Textures decoded from base64 strings, by material slot; a refresh destroys the one it replaces.
+    private Texture2D[] decodedTextures;
+
     /// <summary>
     /// Copy constructor. It shares connectedParts and all five face props by reference, so editing
     /// a face on one wall changes the other too.
@@ -113,7 +116,9 @@ public class Wall : Item
 					// image.
 					Texture2D texture = new Texture2D(1, 1);
 					texture.LoadImage(textureBytes);
-					rend.material.mainTexture = texture;
+					decodedTextures ??= new Texture2D[6];
+					Destroy(decodedTextures[0]);
+					rend.material.mainTexture = decodedTextures[0] = texture;
 				}
 			}
             else
@@ -156,6 +161,9 @@ public class Wall : Item
         Material[] materials = rend.materials;
         materials[face].mainTexture = texture;
         rend.materials = materials;
+        decodedTextures ??= new Texture2D[6];
+        Destroy(decodedTextures[face]);
+        decodedTextures[face] = texture;
     }
 
     /// <summary>
